@@ -182,11 +182,11 @@ namespace acad_bimtools
                     byte[] bytesNoBrand = RemoveOldPartAliasesByte(bytes);
 
                     // ok produce new text
-                    String txt = kStartTag + Environment.NewLine;
+                    String txt = kStartTag + "\r\n";
 
                     txt = AddNewAliases(txt);
 
-                    txt += kEndTag + Environment.NewLine;
+                    txt += kEndTag + "\r\n";
                     ASCIIEncoding asciiEncoding = new ASCIIEncoding();
                     byte[] bBrand = asciiEncoding.GetBytes(txt);
 
@@ -285,7 +285,7 @@ namespace acad_bimtools
         private String AddAlias(bool hascommand, String commandAlias, String commandOriginal)
         {
             if (hascommand)
-                return commandAlias + ",            *" + commandOriginal + Environment.NewLine;
+                return commandAlias + ",            *" + commandOriginal + "\r\n";
             else
                 return "";
         }

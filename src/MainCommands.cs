@@ -1,0 +1,7 @@
+namespace acad_bimtools
+{
+    // The class that the localized command assemblies hold.
+    public class MainCommands
+    {
+    }
+}

@@ -26,7 +26,7 @@ namespace System.Management
             {
                 var fields = File.ReadLines("/proc/cpuinfo").TakeWhile(l => l.Trim() != "")
                     .Select(l => l.Split(new[] { ':' }, 2)).Where(p => p.Length == 2)
-                    .ToDictionary(p => p[0].Trim(), p => p[1].Trim(), StringComparer.Ordinal);
+                    .GroupBy(p => p[0].Trim()).ToDictionary(g => g.Key, g => g.First()[1].Trim());
                 string id = string.Concat(processorFields.Where(fields.ContainsKey).Select(f => fields[f]));
                 found.Add(new ManagementObject { ["ProcessorId"] = id });
             }

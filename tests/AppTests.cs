@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Text.RegularExpressions;
 using Autodesk.AutoCAD.Customization;
 using Autodesk.AutoCAD.Runtime;
 using BimtechTools.Addon;

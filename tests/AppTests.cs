@@ -54,7 +54,7 @@ namespace acad_bimtools.Tests
 
                 Load().Terminate();
 
-                Assert.Equal(PluginHost.UserPgp.TrimEnd('\n') + "\n" + CzechBlock, File.ReadAllText(host.PgpPath));
+                Assert.Equal(PluginHost.UserPgp + CzechBlock, File.ReadAllText(host.PgpPath));
                 MenuGroup menu = LoadedMenu("BIMTECH_TOOLS_MENU_V2_CS").MenuGroup;
                 Assert.Contains("Katastrální\nmapy", ToolbarNames(menu));
                 Assert.Contains("Info o parcele", ToolbarNames(menu));
@@ -144,7 +144,7 @@ namespace acad_bimtools.Tests
                 app.ReloadLocalization();
                 ((IExtensionApplication)app).Terminate();
 
-                Assert.Equal(PluginHost.UserPgp.TrimEnd('\n') + "\n" + EnglishBlock, File.ReadAllText(host.PgpPath));
+                Assert.Equal(PluginHost.UserPgp + EnglishBlock, File.ReadAllText(host.PgpPath));
             }
         }
 

@@ -191,7 +191,10 @@ namespace acad_bimtools
                     byte[] bBrand = asciiEncoding.GetBytes(txt);
 
                     int lastByte = bytesNoBrand.Length;
-                    Array.Resize(ref bytesNoBrand, bytesNoBrand.Length + bBrand.Length - 1);
+                    // the block's leading line end replaces the file's last one, or ends a last line that has none
+                    if (bytesNoBrand[lastByte - 1] != '\n')
+                        lastByte++;
+                    Array.Resize(ref bytesNoBrand, lastByte + bBrand.Length - 1);
                     Array.Copy(bBrand, 0, bytesNoBrand, lastByte - 1, bBrand.Length);
 
                     File.WriteAllBytes(pth, bytesNoBrand);
@@ -230,6 +233,9 @@ namespace acad_bimtools
             {
                 // get positions of tags
                 int startIndex = dd.ElementAt(0);
+                // the block also takes the line end before it: CR LF, or LF alone
+                if (fileBytes[startIndex - 1] != '\r')
+                    startIndex++;
                 int endIndex = dd2.ElementAt(0);
 
                 // copy data to the newfile from old file with tag removal
@@ -484,6 +490,7 @@ namespace acad_bimtools
                     catch (System.Exception ex)
                     {
                         Console.WriteLine(ex);
+                        return; // no fresh menu file to customise and load
                     }
 
                     // open copied menu file and create new customization object
@@ -812,6 +819,7 @@ namespace acad_bimtools
                         cs.Save();
 
                     Boolean loadMenu = Autodesk.AutoCAD.ApplicationServices.Application.LoadPartialMenu(menuFn);
+                    return; // loaded: the load below is for the other paths
                 }
             }
             catch (System.Exception ex)

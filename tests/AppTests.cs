@@ -102,6 +102,18 @@ namespace acad_bimtools.Tests
         }
 
         [Fact]
+        public void AliasBlockKeepsALastLineWithoutLineEnd()
+        {
+            using (var host = new PluginHost("cs"))
+            {
+                File.WriteAllText(host.PgpPath, PluginHost.UserPgp + "P,  *PAN");
+                Load().Terminate();
+
+                Assert.Equal(PluginHost.UserPgp + "P,  *PAN\n" + CzechBlock, File.ReadAllText(host.PgpPath));
+            }
+        }
+
+        [Fact]
         public void ServerAnswersTheOpenedDrawing()
         {
             using (new PluginHost("cs"))

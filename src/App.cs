@@ -225,18 +225,18 @@ namespace acad_bimtools
             byte[] endTagBytes = Encoding.ASCII.GetBytes(kEndTag);
 
             // find tags in original file
-            IEnumerable<int> dd = PatternAt(fileBytes, startTagBytes);
-            IEnumerable<int> dd2 = PatternAt(fileBytes, endTagBytes);
+            IEnumerable<int> startTagPositions = PatternAt(fileBytes, startTagBytes);
+            IEnumerable<int> endTagPositions = PatternAt(fileBytes, endTagBytes);
 
             // ok do we have the tags?
-            if (dd.Count() > 0 && dd2.Count() > 0)
+            if (startTagPositions.Count() > 0 && endTagPositions.Count() > 0)
             {
                 // get positions of tags
-                int startIndex = dd.ElementAt(0);
+                int startIndex = startTagPositions.ElementAt(0);
                 // the block also takes the line end before it: CR LF, or LF alone
                 if (fileBytes[startIndex - 1] != '\r')
                     startIndex++;
-                int endIndex = dd2.ElementAt(0);
+                int endIndex = endTagPositions.ElementAt(0);
 
                 // copy data to the newfile from old file with tag removal
                 Array.Copy(fileBytes, 0, newFileBytes, 0, startIndex - 1);
@@ -319,7 +319,7 @@ namespace acad_bimtools
                                                        new Type[] { typeof(Byte[]), typeof(int) });
 
                     object classInstance = Activator.CreateInstance(type, null);
-                    MainCommands aa = (MainCommands)classInstance;
+                    MainCommands mainCommands = (MainCommands)classInstance;
                 }
                 catch(System.Exception ex)
                 {
@@ -520,16 +520,16 @@ namespace acad_bimtools
                     // curent depth in ribbon
                     int depth = 0;
 
-                    Boolean hasPlateToolbarItem = false;
-                    hasPlateToolbarItem = lang == "cs";
+                    Boolean hasParcelItem = false;
+                    hasParcelItem = lang == "cs";
 
                     // customize toolbar with alias coomand
                     cs.MenuGroup.MacroGroups[0].Name = GetMenuGroupName() + "_group";
 
                     String CadastralID = "MMU_" + GetRandomUID(3) + "_" + GetRandomUID(5);
                     String SandwichID = "MMU_" + GetRandomUID(3) + "_" + GetRandomUID(5);
-                    String PricelistID = "MMU_" + GetRandomUID(3) + "_" + GetRandomUID(5);
-                    String pricelistID2 = "MMU_" + GetRandomUID(3) + "_" + GetRandomUID(5);
+                    String ParcelID = "MMU_" + GetRandomUID(3) + "_" + GetRandomUID(5);
+                    String DetailID = "MMU_" + GetRandomUID(3) + "_" + GetRandomUID(5);
                     String SettingsID = "MMU_" + GetRandomUID(3) + "_" + GetRandomUID(5);
 
                     String RoomTagID = "MMU_" + GetRandomUID(3) + "_" + GetRandomUID(5);
@@ -556,7 +556,7 @@ namespace acad_bimtools
                         else
                         if (tb.Name == "Info o parcele")
                         {
-                            if (!hasPlateToolbarItem)
+                            if (!hasParcelItem)
                                 t2remove.Add(tb);
                         }
                         else
@@ -624,9 +624,9 @@ namespace acad_bimtools
                         {
                             mm.Macros[0].Command = "^C^C_" + "BTPARCEL";
 
-                            mm.ElementID = PricelistID;
+                            mm.ElementID = ParcelID;
 
-                            if (!hasPlateToolbarItem)
+                            if (!hasParcelItem)
                             {
                                 mm2remove.Add(mm);
                             }
@@ -636,7 +636,7 @@ namespace acad_bimtools
                         {
                             mm.Macros[0].Command = "^C^C_" + "BTDETAILS";
 
-                            mm.ElementID = pricelistID2;
+                            mm.ElementID = DetailID;
 
                             mm.Macros[0].ToolTip.BasicContent = btnDetailTooltip;
                         }
@@ -728,14 +728,14 @@ namespace acad_bimtools
                                     else
                                     if (r.Text == "Parcel\rinfo")
                                     {
-                                        if (!hasPlateToolbarItem)
+                                        if (!hasParcelItem)
                                         {
 
                                             ribbonItem2remove.Add(r);
                                         }
                                         else
                                         {
-                                            rcb.MenuMacroReference.ElementID = PricelistID;
+                                            rcb.MenuMacroReference.ElementID = ParcelID;
                                         }
                                     }
                                     else
@@ -748,7 +748,7 @@ namespace acad_bimtools
 
                                     if (r.Text == "Construction\rDetails")
                                     {
-                                        rcb.MenuMacroReference.ElementID = pricelistID2;
+                                        rcb.MenuMacroReference.ElementID = DetailID;
                                         rcb.TooltipTitle = btnDetailCatalog;
                                         r.Text = r.Text.Replace("Construction\rDetails", btnDetailCatalog);
                                     }

@@ -54,12 +54,7 @@ namespace acad_bimtools
                     res += c;
                 else
                 {
-                    res += "U";
-                    res += "x";
-
-                    int i = c;
-                    String cs = i.ToString();
-                    res += cs;
+                    res += "Ux" + (int)c;
                 }
             }
             return res;
@@ -67,8 +62,7 @@ namespace acad_bimtools
 
         private String GetAsciiUserName()
         {
-            String res = RemoveStringDiacritics(Environment.UserName);
-            return res;
+            return RemoveStringDiacritics(Environment.UserName);
         }
         void IExtensionApplication.Initialize()
         {
@@ -109,7 +103,7 @@ namespace acad_bimtools
         {
             String myDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
-            String curDir = myDir + (char)Path.AltDirectorySeparatorChar + "update";
+            String curDir = myDir + Path.AltDirectorySeparatorChar + "update";
             if (Directory.Exists(curDir))
                 Directory.Delete(curDir, true);
         }
@@ -126,8 +120,7 @@ namespace acad_bimtools
 
         private void WriteAliasesInPGPFile(String supportPath)
         {
-            String path = supportPath;
-            String[] paths = path.Split(';');
+            String[] paths = supportPath.Split(';');
             foreach (String pth in paths)
             {
                 String fileName = GetPGPAliasesFileName();
@@ -145,8 +138,7 @@ namespace acad_bimtools
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
-            Encoding code = null;
-            code = Encoding.GetEncoding(1252, EncoderFallback.ReplacementFallback, DecoderFallback.ReplacementFallback);
+            Encoding code = Encoding.GetEncoding(1252, EncoderFallback.ReplacementFallback, DecoderFallback.ReplacementFallback);
 
             using (var sr = new StreamReader(pth, code))
             {
@@ -240,8 +232,6 @@ namespace acad_bimtools
 
                 // copy data to the newfile from old file with tag removal
                 Array.Copy(fileBytes, 0, newFileBytes, 0, startIndex - 1);
-                ASCIIEncoding asciiEncoding = new ASCIIEncoding();
-                String ns = asciiEncoding.GetString(newFileBytes);
 
                 Array.Copy(fileBytes, endIndex + endTagBytes.Length, newFileBytes, startIndex - 1, fileBytes.Length - endIndex - endTagBytes.Length);
                 Array.Resize(ref newFileBytes, (startIndex - 1) + fileBytes.Length - endIndex - endTagBytes.Length);
@@ -331,7 +321,7 @@ namespace acad_bimtools
         void IExtensionApplication.Terminate()
         {
             addon.CloseCefWindow();
-            ((HTTPServer)addon).Dispose();
+            addon.Dispose();
         }
 
 
@@ -497,9 +487,6 @@ namespace acad_bimtools
                     CustomizationSection cs = new CustomizationSection(menuFn);
 
                     // customize menugroup to be loaded
-                    String oldMenuName = ((RibbonTabSource)cs.MenuGroup.RibbonRoot.RibbonTabSources[0]).Text;
-                    String oldName = cs.MenuGroup.Name;
-
 
                     // set modified for treeview
                     cs.MenuGroup.Name = GetMenuGroupName(); // must have same name as ribbon!!
@@ -520,8 +507,7 @@ namespace acad_bimtools
                     // curent depth in ribbon
                     int depth = 0;
 
-                    Boolean hasParcelItem = false;
-                    hasParcelItem = lang == "cs";
+                    Boolean hasParcelItem = lang == "cs";
 
                     // customize toolbar with alias coomand
                     cs.MenuGroup.MacroGroups[0].Name = GetMenuGroupName() + "_group";
@@ -697,9 +683,9 @@ namespace acad_bimtools
 
 
                     //change ribbon
-                    ((RibbonTabSource)cs.MenuGroup.RibbonRoot.RibbonTabSources[0]).Name = GetMenuGroupName(); // must have same name as menugroup!!
-                    ((RibbonTabSource)cs.MenuGroup.RibbonRoot.RibbonTabSources[0]).Text = "BIMTech Tools";
-                    ((RibbonTabSource)cs.MenuGroup.RibbonRoot.RibbonTabSources[0]).Aliases[0] = GetMenuGroupName(); // must have same name as menugroup!!
+                    cs.MenuGroup.RibbonRoot.RibbonTabSources[0].Name = GetMenuGroupName(); // must have same name as menugroup!!
+                    cs.MenuGroup.RibbonRoot.RibbonTabSources[0].Text = "BIMTech Tools";
+                    cs.MenuGroup.RibbonRoot.RibbonTabSources[0].Aliases[0] = GetMenuGroupName(); // must have same name as menugroup!!
 
                     List<RibbonItem> ribbonPanel2remove = new List<RibbonItem>();
 
@@ -818,7 +804,7 @@ namespace acad_bimtools
                     if (cs.IsModified)
                         cs.Save();
 
-                    Boolean loadMenu = Autodesk.AutoCAD.ApplicationServices.Application.LoadPartialMenu(menuFn);
+                    Autodesk.AutoCAD.ApplicationServices.Application.LoadPartialMenu(menuFn);
                     return; // loaded: the load below is for the other paths
                 }
             }

@@ -438,7 +438,7 @@ namespace acad_bimtools
                         {
                             shortName = shortName.Substring(0, 5);
                         }
-                        if (gp.Name.StartsWith(shortName) || gp.Name == "BT_TOOLS" || gp.Name == "BT_TOOLS")
+                        if (gp.Name.StartsWith(shortName) || gp.Name == "BT_TOOLS")
                         {
                             // first check if name is OK but read in not!
                             // if OK and ribbon not readed all is errored so...
